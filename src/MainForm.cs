@@ -538,7 +538,7 @@ namespace TennisTracker {
 		/// GetApplicationPath
 		/// </summary>
 		private static string GetApplicationPath() {
-			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
 		}
 
 		/// <summary>
