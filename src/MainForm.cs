@@ -741,6 +741,15 @@ namespace TennisTracker {
 
 		}
 
+		/// <summary>
+		/// ProcessCmdKey: hands the keys to MainForm_KeyDown before the focused button takes them
+		/// </summary>
+		protected override bool ProcessCmdKey (ref Message msg, Keys keyData) {
+			KeyEventArgs e = new KeyEventArgs (keyData);
+			MainForm_KeyDown (this, e);
+			return e.Handled || base.ProcessCmdKey (ref msg, keyData);
+		}
+
 		private void menuItemUndo_Click(object sender, System.EventArgs e) {			
 			Undo ();
 		}

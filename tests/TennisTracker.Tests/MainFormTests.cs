@@ -74,6 +74,14 @@ namespace TennisTracker.Tests {
 		}
 
 		/// <summary>
+		/// Press: a key down on the focused player button, as the window's message loop hands it on
+		/// </summary>
+		private void Press (Keys key) {
+			Message msg = Message.Create (Find ("cmdPlayerA").Handle, 0x100, (IntPtr) key, IntPtr.Zero);
+			Find ("cmdPlayerA").PreProcessMessage (ref msg);
+		}
+
+		/// <summary>
 		/// OnDialog: hands the modal window that open shows to handle, from inside its message loop
 		/// </summary>
 		private static void OnDialog (Action open, Action<Form> handle) {
@@ -273,6 +281,28 @@ namespace TennisTracker.Tests {
 			string[] lines = output.ToString ().Split (new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 			Assert.Equal (6, lines.Count (line => line == "LED: vibrate 50 ms"));
 			Assert.Equal (25, lines.Count (line => line == "LED: vibrate 100 ms"));
+		}
+
+		[Fact]
+		public void KeysScoreUndoSwapAndSwitchTheLayout () {
+			Start ();
+			Press (Keys.Left);
+			Menu (1);
+			Press (Keys.Left);
+			Press (Keys.Left);
+			Press (Keys.Right);
+			Assert.Equal ("0 0 0 30", Score ("A"));
+			Assert.Equal ("0 0 0 15", Score ("B"));
+			Press (Keys.Up);
+			Assert.Equal ("0 0 0 0", Score ("B"));
+			Press (Keys.Down);
+			Press (Keys.Left);
+			Assert.Equal ("0 0 0 15", Score ("B"));
+			Press (Keys.Enter);
+			Assert.Equal ("0 0 0 15", Score ("B"));
+			_form.Dispose ();
+			Start ();
+			Assert.Equal (new Point (125, 0), Find ("lblPlayerB").Location);
 		}
 
 		[Fact]
