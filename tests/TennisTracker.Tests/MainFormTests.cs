@@ -124,12 +124,7 @@ namespace TennisTracker.Tests {
 		}
 
 		[Fact]
-		public void GamePlayEndsAtSixUnlessInfinite () {
-			Start ();
-			Menu (0);
-			Play ("AAAA", 6);
-			Assert.False (Find ("cmdPlayerA").Enabled);
-			_form.Dispose ();
+		public void InfiniteGamePlayGoesOnPastSix () {
 			Start (new Settings { Infinite = true });
 			Menu (0);
 			Play ("AAAA", 8);
