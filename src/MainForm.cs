@@ -644,7 +644,7 @@ namespace TennisTracker {
 		}
 
 		private void menuItemAbout_Click(object sender, System.EventArgs e) {			
-			MessageBox.Show ("      Tennis Tracker\r\n\r\ncontact@scoreboard.example", _languageValues[6]);			
+			MessageBox.Show ("      Tennis Tracker\r\n\r\ncontact@scoreboard.example", _languageValues != null ? _languageValues[6] : "About");			
 		}
 
 		private void menuItemExit_Click(object sender, System.EventArgs e) {

@@ -311,6 +311,8 @@ namespace TennisTracker.Tests {
 			Assert.Equal ("About", title);
 			Menu (6);
 			Assert.True (_form.IsDisposed);
+			Start (new Settings { Language = "Missing" });
+			OnDialog (() => Menu (5), box => box.Close ());
 		}
 	}
 }
