@@ -339,14 +339,12 @@ namespace TennisTracker {
 						_isTieBreak = false;
 					}
 					if (_isTieBreak) {
-						int pointsTBA = _pointsTBA.Pop ();
-						_curPointsTBA = pointsTBA;
+						_curPointsTBA = _pointsTBA.Pop ();
 						if (playerA && _pointsTBA.Count == 0) {
 							_curPointsTBA = 0;
 							_curPointsTBB = 0;
 						}
-						int pointsTBB = _pointsTBB.Pop ();
-						_curPointsTBB = pointsTBB;
+						_curPointsTBB = _pointsTBB.Pop ();
 						if (!playerA && _pointsTBB.Count == 0) {
 							_curPointsTBA = 0;
 							_curPointsTBB = 0;
